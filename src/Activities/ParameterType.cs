@@ -1,0 +1,5 @@
+namespace MIBERA.Workflow.Activities {
+    public enum ParameterType {
+        String
+    }
+}
