@@ -1,17 +1,14 @@
 // Stand-in for Windows Workflow Foundation 3 (System.Workflow.ComponentModel): the members this project calls.
 namespace System.Workflow.ComponentModel {
     public sealed class DependencyProperty {
-        private DependencyProperty(string name, System.Type propertyType) {
-            this.Name = name;
+        private DependencyProperty(System.Type propertyType) {
             this.PropertyType = propertyType;
         }
-
-        public string Name { get; }
 
         public System.Type PropertyType { get; }
 
         public static DependencyProperty Register(string name, System.Type propertyType, System.Type ownerType) {
-            return new DependencyProperty(name, propertyType);
+            return new DependencyProperty(propertyType);
         }
     }
 

@@ -84,14 +84,6 @@ namespace System.Workflow.Runtime {
             return instance;
         }
 
-        public WorkflowInstance GetWorkflow(System.Guid instanceId) {
-            WorkflowInstance instance;
-            if (!this.Instances.TryGetValue(instanceId, out instance)) {
-                throw new System.InvalidOperationException("No workflow instance " + instanceId + " runs.");
-            }
-            return instance;
-        }
-
         internal void OnClosed(WorkflowInstance instance, System.Exception exception) {
             this.Instances.Remove(instance.InstanceId);
             if (exception == null) {
