@@ -14,7 +14,7 @@ namespace System.Workflow.Activities {
     public sealed class IfElseActivity : System.Workflow.ComponentModel.CompositeActivity {
         internal override System.Collections.Generic.IEnumerable<HandleExternalEventActivity[]> Run(System.Workflow.ComponentModel.ActivityExecutionContext executionContext) {
             foreach (IfElseBranchActivity branch in this.Activities) {
-                if (branch.Condition == null || branch.Condition.Evaluate(branch)) {
+                if (branch.Condition == null || branch.Condition.Evaluate()) {
                     foreach (HandleExternalEventActivity[] waiting in branch.Run(executionContext)) {
                         yield return waiting;
                     }
@@ -124,11 +124,8 @@ namespace System.Workflow.Activities.Rules {
     public class RuleConditionReference {
         public string ConditionName { get; set; }
 
-        internal bool Evaluate(System.Workflow.ComponentModel.Activity activity) {
-            System.Workflow.ComponentModel.Activity workflow = activity;
-            while (workflow.Parent != null) {
-                workflow = workflow.Parent;
-            }
+        internal bool Evaluate() {
+            System.Workflow.ComponentModel.Activity workflow = System.Workflow.Runtime.WorkflowEnvironment.Current.Workflow;
             string resource = workflow.GetType().FullName + ".rules";
             using (System.IO.Stream stream = workflow.GetType().Assembly.GetManifestResourceStream(resource)) {
                 if (stream == null) {
