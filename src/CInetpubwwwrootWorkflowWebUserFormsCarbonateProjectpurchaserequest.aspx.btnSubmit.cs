@@ -42,10 +42,14 @@ namespace MIBERA {
         private System.Workflow.Activities.IfElseActivity ifElseActivity7;
         private MIBERA.Workflow.Activities.RejectDocumentActivity rejectDocumentActivity3;
         private MIBERA.Workflow.Activities.ApproveDocumentActivity approveDocumentActivity3;
+        private System.Workflow.ComponentModel.TerminateActivity terminateActivity5;
+        private MIBERA.Workflow.Activities.InitiatorActivity initiatorActivity4;
         private System.Workflow.Activities.IfElseActivity ifElseActivity11;
         private MIBERA.Workflow.Activities.RejectDocumentActivity rejectDocumentActivity9;
         private MIBERA.Workflow.Activities.DatabaseActivity databaseActivity5;
         private MIBERA.Workflow.Activities.ApproveDocumentActivity approveDocumentActivity9;
+        private System.Workflow.ComponentModel.TerminateActivity terminateActivity4;
+        private MIBERA.Workflow.Activities.InitiatorActivity initiatorActivity3;
         private System.Workflow.Activities.IfElseActivity ifElseActivity10;
         private MIBERA.Workflow.Activities.RejectDocumentActivity rejectDocumentActivity8;
         private MIBERA.Workflow.Activities.ApproveDocumentActivity approveDocumentActivity8;
@@ -54,6 +58,8 @@ namespace MIBERA {
         private System.Workflow.Activities.IfElseActivity ifElseActivity6;
         private MIBERA.Workflow.Activities.RejectDocumentActivity rejectDocumentActivity7;
         private MIBERA.Workflow.Activities.ApproveDocumentActivity approveDocumentActivity7;
+        private System.Workflow.ComponentModel.TerminateActivity terminateActivity2;
+        private MIBERA.Workflow.Activities.InitiatorActivity initiatorActivity2;
         private System.Workflow.Activities.IfElseActivity ifElseActivity9;
         private MIBERA.Workflow.Activities.RejectDocumentActivity rejectDocumentActivity4;
         private MIBERA.Workflow.Activities.DatabaseActivity databaseActivity6;
@@ -375,10 +381,14 @@ namespace MIBERA {
             ifElseActivity7 = new System.Workflow.Activities.IfElseActivity();
             rejectDocumentActivity3 = new MIBERA.Workflow.Activities.RejectDocumentActivity();
             approveDocumentActivity3 = new MIBERA.Workflow.Activities.ApproveDocumentActivity();
+            terminateActivity5 = new System.Workflow.ComponentModel.TerminateActivity();
+            initiatorActivity4 = new MIBERA.Workflow.Activities.InitiatorActivity();
             ifElseActivity11 = new System.Workflow.Activities.IfElseActivity();
             rejectDocumentActivity9 = new MIBERA.Workflow.Activities.RejectDocumentActivity();
             databaseActivity5 = new MIBERA.Workflow.Activities.DatabaseActivity();
             approveDocumentActivity9 = new MIBERA.Workflow.Activities.ApproveDocumentActivity();
+            terminateActivity4 = new System.Workflow.ComponentModel.TerminateActivity();
+            initiatorActivity3 = new MIBERA.Workflow.Activities.InitiatorActivity();
             ifElseActivity10 = new System.Workflow.Activities.IfElseActivity();
             rejectDocumentActivity8 = new MIBERA.Workflow.Activities.RejectDocumentActivity();
             approveDocumentActivity8 = new MIBERA.Workflow.Activities.ApproveDocumentActivity();
@@ -387,6 +397,8 @@ namespace MIBERA {
             ifElseActivity6 = new System.Workflow.Activities.IfElseActivity();
             rejectDocumentActivity7 = new MIBERA.Workflow.Activities.RejectDocumentActivity();
             approveDocumentActivity7 = new MIBERA.Workflow.Activities.ApproveDocumentActivity();
+            terminateActivity2 = new System.Workflow.ComponentModel.TerminateActivity();
+            initiatorActivity2 = new MIBERA.Workflow.Activities.InitiatorActivity();
             ifElseActivity9 = new System.Workflow.Activities.IfElseActivity();
             rejectDocumentActivity4 = new MIBERA.Workflow.Activities.RejectDocumentActivity();
             databaseActivity6 = new MIBERA.Workflow.Activities.DatabaseActivity();
@@ -435,7 +447,7 @@ namespace MIBERA {
             importPageActivity1 = new MIBERA.Workflow.Activities.ImportPageActivity();
             // databaseActivity14
             databaseActivity14.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString14.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString14.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString14.DatasourceType = 1;
             connectionString14.Name = "";
             databaseActivity14.ConnectionString = connectionString14;
@@ -462,7 +474,7 @@ namespace MIBERA {
             databaseActivity14.SourceTable = null;
             // databaseActivity13
             databaseActivity13.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString13.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString13.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString13.DatasourceType = 1;
             connectionString13.Name = "";
             databaseActivity13.ConnectionString = connectionString13;
@@ -489,7 +501,7 @@ namespace MIBERA {
             databaseActivity13.SourceTable = null;
             // databaseActivity12
             databaseActivity12.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString12.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString12.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString12.DatasourceType = 1;
             connectionString12.Name = "";
             databaseActivity12.ConnectionString = connectionString12;
@@ -516,7 +528,7 @@ namespace MIBERA {
             databaseActivity12.SourceTable = null;
             // databaseActivity11
             databaseActivity11.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString11.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString11.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString11.DatasourceType = 1;
             connectionString11.Name = "";
             databaseActivity11.ConnectionString = connectionString11;
@@ -543,7 +555,7 @@ namespace MIBERA {
             databaseActivity11.SourceTable = null;
             // databaseActivity21
             databaseActivity21.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString21.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString21.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString21.DatasourceType = 1;
             connectionString21.Name = "";
             databaseActivity21.ConnectionString = connectionString21;
@@ -570,7 +582,7 @@ namespace MIBERA {
             databaseActivity21.SourceTable = null;
             // databaseActivity20
             databaseActivity20.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString20.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString20.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString20.DatasourceType = 1;
             connectionString20.Name = "";
             databaseActivity20.ConnectionString = connectionString20;
@@ -597,7 +609,7 @@ namespace MIBERA {
             databaseActivity20.SourceTable = null;
             // databaseActivity19
             databaseActivity19.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString19.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString19.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString19.DatasourceType = 1;
             connectionString19.Name = "";
             databaseActivity19.ConnectionString = connectionString19;
@@ -624,7 +636,7 @@ namespace MIBERA {
             databaseActivity19.SourceTable = null;
             // databaseActivity18
             databaseActivity18.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString18.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString18.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString18.DatasourceType = 1;
             connectionString18.Name = "";
             databaseActivity18.ConnectionString = connectionString18;
@@ -651,7 +663,7 @@ namespace MIBERA {
             databaseActivity18.SourceTable = null;
             // databaseActivity10
             databaseActivity10.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString10.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString10.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString10.DatasourceType = 1;
             connectionString10.Name = "";
             databaseActivity10.ConnectionString = connectionString10;
@@ -678,7 +690,7 @@ namespace MIBERA {
             databaseActivity10.SourceTable = null;
             // databaseActivity9
             databaseActivity9.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString9.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString9.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString9.DatasourceType = 1;
             connectionString9.Name = "";
             databaseActivity9.ConnectionString = connectionString9;
@@ -705,7 +717,7 @@ namespace MIBERA {
             databaseActivity9.SourceTable = null;
             // databaseActivity16
             databaseActivity16.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString16.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString16.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString16.DatasourceType = 1;
             connectionString16.Name = "";
             databaseActivity16.ConnectionString = connectionString16;
@@ -732,7 +744,7 @@ namespace MIBERA {
             databaseActivity16.SourceTable = null;
             // databaseActivity15
             databaseActivity15.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString15.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString15.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString15.DatasourceType = 1;
             connectionString15.Name = "";
             databaseActivity15.ConnectionString = connectionString15;
@@ -796,7 +808,7 @@ namespace MIBERA {
             ifElseBranchActivity17.Name = "ifElseBranchActivity17";
             // databaseActivity4
             databaseActivity4.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString4.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString4.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString4.DatasourceType = 1;
             connectionString4.Name = "";
             databaseActivity4.ConnectionString = connectionString4;
@@ -823,7 +835,7 @@ namespace MIBERA {
             databaseActivity4.SourceTable = null;
             // databaseActivity3
             databaseActivity3.CommandText = "WFL_REQUISITIONS_RESET";
-            connectionString3.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString3.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString3.DatasourceType = 1;
             connectionString3.Name = "";
             databaseActivity3.ConnectionString = connectionString3;
@@ -878,6 +890,8 @@ namespace MIBERA {
             approveDocumentActivity3.EventName = "RaiseApproveDocumentWorkflowEvent";
             approveDocumentActivity3.InterfaceType = typeof(MIBERA.Workflow.DocumentBase.IDocumentService);
             approveDocumentActivity3.Name = "approveDocumentActivity3";
+            terminateActivity5.Name = "terminateActivity5";
+            initiatorActivity4.Name = "initiatorActivity4";
             ifElseActivity11.Activities.Add(ifElseBranchActivity21);
             ifElseActivity11.Activities.Add(ifElseBranchActivity22);
             ifElseActivity11.Name = "ifElseActivity11";
@@ -888,7 +902,7 @@ namespace MIBERA {
             rejectDocumentActivity9.Name = "rejectDocumentActivity9";
             // databaseActivity5
             databaseActivity5.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString5.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString5.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString5.DatasourceType = 1;
             connectionString5.Name = "";
             databaseActivity5.ConnectionString = connectionString5;
@@ -901,7 +915,7 @@ namespace MIBERA {
             idParameter5.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, requisitionBind5);
             statusParameter5.ParameterName = "P_IS_APPROVED";
             statusParameter5.Value = "3";
-            employeeBind5.Name = "employeeActivity7";
+            employeeBind5.Name = "employeeActivity8";
             employeeBind5.Path = "UserName";
             userNameParameter5.ParameterName = "P_USERNAME";
             userNameParameter5.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, employeeBind5);
@@ -918,6 +932,8 @@ namespace MIBERA {
             approveDocumentActivity9.EventName = "RaiseApproveDocumentWorkflowEvent";
             approveDocumentActivity9.InterfaceType = typeof(MIBERA.Workflow.DocumentBase.IDocumentService);
             approveDocumentActivity9.Name = "approveDocumentActivity9";
+            terminateActivity4.Name = "terminateActivity4";
+            initiatorActivity3.Name = "initiatorActivity3";
             ifElseActivity10.Activities.Add(ifElseBranchActivity19);
             ifElseActivity10.Activities.Add(ifElseBranchActivity20);
             ifElseActivity10.Name = "ifElseActivity10";
@@ -946,6 +962,8 @@ namespace MIBERA {
             approveDocumentActivity7.EventName = "RaiseApproveDocumentWorkflowEvent";
             approveDocumentActivity7.InterfaceType = typeof(MIBERA.Workflow.DocumentBase.IDocumentService);
             approveDocumentActivity7.Name = "approveDocumentActivity7";
+            terminateActivity2.Name = "terminateActivity2";
+            initiatorActivity2.Name = "initiatorActivity2";
             ifElseActivity9.Activities.Add(ifElseBranchActivity17);
             ifElseActivity9.Activities.Add(ifElseBranchActivity18);
             ifElseActivity9.Name = "ifElseActivity9";
@@ -956,7 +974,7 @@ namespace MIBERA {
             rejectDocumentActivity4.Name = "rejectDocumentActivity4";
             // databaseActivity6
             databaseActivity6.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString6.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString6.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString6.DatasourceType = 1;
             connectionString6.Name = "";
             databaseActivity6.ConnectionString = connectionString6;
@@ -969,7 +987,7 @@ namespace MIBERA {
             idParameter6.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, requisitionBind6);
             statusParameter6.ParameterName = "P_IS_APPROVED";
             statusParameter6.Value = "2";
-            employeeBind6.Name = "employeeActivity7";
+            employeeBind6.Name = "employeeActivity3";
             employeeBind6.Path = "UserName";
             userNameParameter6.ParameterName = "P_USERNAME";
             userNameParameter6.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, employeeBind6);
@@ -1009,12 +1027,16 @@ namespace MIBERA {
             eventDrivenActivity5.Name = "eventDrivenActivity5";
             eventDrivenActivity18.Activities.Add(rejectDocumentActivity9);
             eventDrivenActivity18.Activities.Add(ifElseActivity11);
+            eventDrivenActivity18.Activities.Add(initiatorActivity4);
+            eventDrivenActivity18.Activities.Add(terminateActivity5);
             eventDrivenActivity18.Name = "eventDrivenActivity18";
             eventDrivenActivity17.Activities.Add(approveDocumentActivity9);
             eventDrivenActivity17.Activities.Add(databaseActivity5);
             eventDrivenActivity17.Name = "eventDrivenActivity17";
             eventDrivenActivity16.Activities.Add(rejectDocumentActivity8);
             eventDrivenActivity16.Activities.Add(ifElseActivity10);
+            eventDrivenActivity16.Activities.Add(initiatorActivity3);
+            eventDrivenActivity16.Activities.Add(terminateActivity4);
             eventDrivenActivity16.Name = "eventDrivenActivity16";
             eventDrivenActivity15.Activities.Add(approveDocumentActivity8);
             eventDrivenActivity15.Name = "eventDrivenActivity15";
@@ -1027,6 +1049,8 @@ namespace MIBERA {
             eventDrivenActivity13.Name = "eventDrivenActivity13";
             eventDrivenActivity8.Activities.Add(rejectDocumentActivity4);
             eventDrivenActivity8.Activities.Add(ifElseActivity9);
+            eventDrivenActivity8.Activities.Add(initiatorActivity2);
+            eventDrivenActivity8.Activities.Add(terminateActivity2);
             eventDrivenActivity8.Name = "eventDrivenActivity8";
             eventDrivenActivity7.Activities.Add(approveDocumentActivity4);
             eventDrivenActivity7.Activities.Add(databaseActivity6);
@@ -1038,7 +1062,7 @@ namespace MIBERA {
             ifElseActivity3.Name = "ifElseActivity3";
             // databaseActivity2
             databaseActivity2.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString2.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString2.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString2.DatasourceType = 1;
             connectionString2.Name = "";
             databaseActivity2.ConnectionString = connectionString2;
@@ -1055,7 +1079,7 @@ namespace MIBERA {
             initiatorActivity7.Name = "initiatorActivity7";
             // databaseActivity17
             databaseActivity17.CommandText = "WFL_REQUISITIONS_ASSIGNMENT";
-            connectionString17.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString17.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString17.DatasourceType = 1;
             connectionString17.Name = "";
             databaseActivity17.ConnectionString = connectionString17;
@@ -1126,7 +1150,7 @@ namespace MIBERA {
             employeeActivity3.UserName = "EMPLOYEEA";
             // databaseActivity1
             databaseActivity1.CommandText = "WFL_REQUISITIONS_UPDATE";
-            connectionString1.ConnectionStringText = "Data Source=db.example;Persist Security Info=True;User ID=<db-user>;Password=<db-password>";
+            connectionString1.ConnectionStringText = "Data Source=db.example;Persist Security Info=True";
             connectionString1.DatasourceType = 1;
             connectionString1.Name = "";
             databaseActivity1.ConnectionString = connectionString1;
@@ -1139,8 +1163,8 @@ namespace MIBERA {
             idParameter1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, requisitionBind1);
             statusParameter1.ParameterName = "P_IS_APPROVED";
             statusParameter1.Value = "1";
-            employeeBind1.Name = "employeeActivity7";
-            employeeBind1.Path = "UserName";
+            employeeBind1.Name = "managerActivity1";
+            employeeBind1.Path = "ManagerUserName";
             userNameParameter1.ParameterName = "P_USERNAME";
             userNameParameter1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, employeeBind1);
             noteParameter1.ParameterName = "P_NOTE";

@@ -39,17 +39,17 @@ namespace MIBERA.Workflow.Tests {
             int requisition = Host.NewRequisition();
             this.host.Submit("JSMITH", this.Form(requisition));
             this.host.Approve();
-            Xunit.Assert.Equal(1, Host.Requisition(requisition).Status);
+            Xunit.Assert.Equal((1, "MJONES", null), Host.Requisition(requisition));
             Xunit.Assert.Equal("EMPLOYEEA", this.host.Holder.UserName);
             this.host.Approve();
-            Xunit.Assert.Equal(2, Host.Requisition(requisition).Status);
+            Xunit.Assert.Equal((2, "EMPLOYEEA", null), Host.Requisition(requisition));
             Xunit.Assert.Equal("EMPLOYEEB", this.host.Holder.UserName);
             this.host.Approve();
             Xunit.Assert.Equal("EMPLOYEEC", this.host.Holder.UserName);
             this.host.Approve();
             Xunit.Assert.Equal("EMPLOYEED", this.host.Holder.UserName);
             this.host.Approve();
-            Xunit.Assert.Equal(3, Host.Requisition(requisition).Status);
+            Xunit.Assert.Equal((3, "EMPLOYEED", null), Host.Requisition(requisition));
             Xunit.Assert.Equal("PBROWN", this.host.Holder.UserName);
             this.host.Approve();
             Xunit.Assert.Equal("EMPLOYEEE", this.host.Holder.UserName);
@@ -78,15 +78,20 @@ namespace MIBERA.Workflow.Tests {
             Xunit.Assert.Equal("terminated: The workflow was terminated by terminateActivity1.", this.host.Outcome);
         }
 
-        [Xunit.Fact]
-        public void Reject_ByEmployeeA_MarksItRejected_AndTheWorkflowGoesOn() {
+        [Xunit.Theory]
+        [Xunit.InlineData(1, "terminateActivity2")]
+        [Xunit.InlineData(3, "terminateActivity4")]
+        [Xunit.InlineData(4, "terminateActivity5")]
+        public void Reject_ByEmployeeACOrD_MarksItRejected_AndEndsTheWorkflow(int approvals, string terminate) {
             int requisition = Host.NewRequisition();
             this.host.Submit("JSMITH", this.Form(requisition));
-            this.host.Approve();
+            for (int i = 0; i < approvals; i++) {
+                this.host.Approve();
+            }
             this.host.Reject();
             Xunit.Assert.Equal((4, "MJONES", null), Host.Requisition(requisition));
-            Xunit.Assert.Equal("EMPLOYEEB", this.host.Holder.UserName);
-            Xunit.Assert.Null(this.host.Outcome);
+            Xunit.Assert.Equal("JSMITH", this.host.Holder.UserName);
+            Xunit.Assert.Equal("terminated: The workflow was terminated by " + terminate + ".", this.host.Outcome);
         }
 
         [Xunit.Fact]

@@ -1,7 +1,8 @@
 namespace MIBERA.Workflow.Data {
     /// <summary>
     /// The connection of a DatabaseActivity. DatasourceType 1 is MySQL/MariaDB. Where the setting
-    /// WORKFLOW_CONNECTION_STRING is set, it is used in place of ConnectionStringText.
+    /// WORKFLOW_CONNECTION_STRING is set, it is used in place of ConnectionStringText; the login comes
+    /// with the setting, not with the workflow file.
     /// </summary>
     public class ConnectionString {
         public string ConnectionStringText { get; set; }
