@@ -23,6 +23,8 @@ if [ ! -d "$data/mysql" ]; then
     mariadb-install-db --no-defaults --datadir="$data" --user="$user" --auth-root-authentication-method=socket >"$data/install.log" 2>&1
 fi
 if ! mariadb-admin --no-defaults --socket="$socket" ping >/dev/null 2>&1; then
+    # a socket left by a server that has gone, perhaps one run as another user, would stop this one
+    rm -f "$socket"
     setsid mariadbd --no-defaults --datadir="$data" --socket="$socket" --port=3307 --bind-address=127.0.0.1 \
         --skip-name-resolve --pid-file="$data/mariadbd.pid" --user="$user" </dev/null >"$data/server.log" 2>&1 &
     for _ in $(seq 60); do
