@@ -334,7 +334,7 @@ namespace MIBERA {
             System.Workflow.ComponentModel.ActivityBind requisitionBind1 = new System.Workflow.ComponentModel.ActivityBind();
             System.Workflow.ComponentModel.WorkflowParameterBinding idParameter1 = new System.Workflow.ComponentModel.WorkflowParameterBinding();
             System.Workflow.ComponentModel.WorkflowParameterBinding statusParameter1 = new System.Workflow.ComponentModel.WorkflowParameterBinding();
-            System.Workflow.ComponentModel.ActivityBind employeeBind1 = new System.Workflow.ComponentModel.ActivityBind();
+            System.Workflow.ComponentModel.ActivityBind managerBind1 = new System.Workflow.ComponentModel.ActivityBind();
             System.Workflow.ComponentModel.WorkflowParameterBinding userNameParameter1 = new System.Workflow.ComponentModel.WorkflowParameterBinding();
             System.Workflow.ComponentModel.WorkflowParameterBinding noteParameter1 = new System.Workflow.ComponentModel.WorkflowParameterBinding();
             System.Workflow.ComponentModel.ActivityBind initiatorBind = new System.Workflow.ComponentModel.ActivityBind();
@@ -1163,10 +1163,10 @@ namespace MIBERA {
             idParameter1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, requisitionBind1);
             statusParameter1.ParameterName = "P_IS_APPROVED";
             statusParameter1.Value = "1";
-            employeeBind1.Name = "managerActivity1";
-            employeeBind1.Path = "ManagerUserName";
+            managerBind1.Name = "managerActivity1";
+            managerBind1.Path = "ManagerUserName";
             userNameParameter1.ParameterName = "P_USERNAME";
-            userNameParameter1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, employeeBind1);
+            userNameParameter1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, managerBind1);
             noteParameter1.ParameterName = "P_NOTE";
             noteParameter1.Value = "NULL";
             databaseActivity1.ParameterBindings.Add(idParameter1);
